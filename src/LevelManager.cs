@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The restaurants (stages) and their levels. Stage is the stage chosen on the map, which the level
-/// scene plays; onTick is raised every second.
+/// scene plays; onTick is raised every second. Each change of a stage's progress is saved.
 /// </summary>
 public class LevelManager : MonoBehaviour
 {
@@ -70,11 +70,13 @@ public class LevelManager : MonoBehaviour
         public void Build()
         {
             build_end = TimeUtils.Now() + (long)(build_time * 1000);
+            SaveManager.instance.Save();
         }
 
         public void Accelerate()
         {
             build_end = TimeUtils.Now();
+            SaveManager.instance.Save();
         }
 
         /// <summary>
@@ -84,6 +86,7 @@ public class LevelManager : MonoBehaviour
         {
             is_open = true;
             RecollectManager.instance.GetRecollect(recollect_id).Enable();
+            SaveManager.instance.Save();
         }
 
         /// <summary>
@@ -92,6 +95,7 @@ public class LevelManager : MonoBehaviour
         public void UpdateBeauty()
         {
             RecollectManager.instance.GetRecollect(recollect_id).level = SpotManager.instance.GetItem(beauty_id).GetLevel(stage_id);
+            SaveManager.instance.Save();
         }
 
         public int GetCurrentStars()

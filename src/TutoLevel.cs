@@ -53,9 +53,9 @@ public class TutoLevel : MonoBehaviour
 
         is_busy = false;
 
-        // Only one queued condition is replayed here. If it completes the step, is_busy is set
-        // again and the rest wait for the next ShowPhase.
-        if (queue_conditions.Count > 0)
+        // Queued conditions are replayed until one completes the step. Then is_busy is set again
+        // and the rest wait for the next ShowPhase.
+        while (!is_busy && queue_conditions.Count > 0)
         {
             DoCheckCondition(queue_conditions.Dequeue());
         }

@@ -234,7 +234,12 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears the clock, tweens and invokes.</summary>
         public static void Reset()
         {
-            foreach (var go in objects.ToList()) Destroy(go);
+            // As in Unity, an error in one object's OnDestroy is logged and the rest go on.
+            foreach (var go in objects.ToList())
+            {
+                try { Destroy(go); }
+                catch (Exception e) { Debug.Log(e); }
+            }
             objects.Clear();
             behaviours.Clear();
             invokes.Clear();

@@ -223,9 +223,10 @@ public static class Scenes
     {
         var spot = Add<ObjectSpot>(name, world);
         spot.fab_data = fab_data;
-        spot.transform.localPosition = position;
+        // The game reads an object's local position as its place in the level.
         var obj = Add<ObjectSpot.ObjectSpotChild>("Object", spot.transform);
         obj.spot = spot;
+        obj.transform.localPosition = position;
         return obj.gameObject;
     }
 

@@ -313,4 +313,21 @@ public class MapTests : GameTest
         Run(30);
         Assert.True(Moves(() => router.fail_alert.transform.localPosition));
     }
+
+    [Fact]
+    public void ThePlayedLevelIsTheFirstWithoutStarsAndDecorGoesUpOneLevelAtATime()
+    {
+        Scenes.BuildManagers();
+        var stage = Stage(2);
+        stage.levels[0].stars = 2;
+        Assert.Same(stage.levels[1], stage.GetLevel(-1));
+        stage.levels.ForEach(l => l.stars = 1);
+        Assert.Same(stage.levels[2], stage.GetLevel(-1));
+
+        var decor = SpotManager.instance.GetItem(EnumConfig.SpotId.Decor);
+        Assert.False(SpotManager.instance.Upgrade(102, Id.FruitBar));
+        Assert.True(SpotManager.instance.Upgrade(101, Id.FruitBar));
+        Assert.False(SpotManager.instance.Upgrade(101, Id.FruitBar));
+        Assert.Equal(new[] { 1, 0 }, new[] { decor.GetLevel(Id.FruitBar), decor.GetLevel(Id.CoffeeShop) });
+    }
 }

@@ -24,10 +24,19 @@ public class WifiTests : GameTest
 
     static void At(float time) => Run(time - Time.time);
 
+    static bool Gone(Object o) => o == null;
+
     static GameObject Child(Component parent, string name) =>
         parent.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
 
-    bool Failing => router.fail_alert.activeSelf && router.lazy_alert.activeSelf && !couch.CanSit();
+    // Both alerts show, and the couch refuses customers, while the router fails.
+    bool Failing()
+    {
+        bool failing = router.fail_alert.activeSelf;
+        Assert.Equal(failing, router.lazy_alert.activeSelf);
+        Assert.Equal(failing, !couch.CanSit());
+        return failing;
+    }
 
     // Steps the time given; true if the router punched with a repair sound meanwhile.
     bool Punched(float seconds)
@@ -49,23 +58,24 @@ public class WifiTests : GameTest
         Play(1);
         Run(14.8f);
         Tap(router);
-        Assert.False(router.fail_alert.activeSelf || router.lazy_alert.activeSelf || !couch.CanSit());
+        Assert.False(Failing());
         Assert.False(SoundManager.instance.IsPlayingFx("router-broke"));
+        Assert.Null(Child(EffectsManager.instance, "RouterHit"));
 
         Run(0.4f);
-        Assert.True(Failing);
+        Assert.True(Failing());
         Assert.True(SoundManager.instance.IsPlayingFx("router-broke"));
         var help = Child(TutorialManager.instance, "help_router_fail");
         Assert.Equal("The wifi is down! Tap the router to fix it.", help.GetComponent<TextMeshProUGUI>().text);
 
         Tap(router);
-        Assert.False(router.fail_alert.activeSelf || router.lazy_alert.activeSelf || !couch.CanSit());
+        Assert.False(Failing());
         Assert.NotNull(Child(EffectsManager.instance, "RouterHit"));
         Assert.Null(Child(TutorialManager.instance, "help_router_fail"));
         Assert.Equal(new[] { false, true, false, true }, new[] { Punched(0.1f), Punched(0.2f), Punched(0.2f), Punched(0.2f) });
 
         At(30.2f);
-        Assert.True(Failing);
+        Assert.True(Failing());
     }
 
     [Theory]
@@ -74,9 +84,10 @@ public class WifiTests : GameTest
     [InlineData("quit", true)]
     public void CouchSeatsCustomersWhoPayUnlessTheRouterFails(string stop_code, bool failing_at_stop)
     {
+        // The router fails at 15, 30 and 45 s; the game stops at 45.5 s.
         Play(1);
         if (stop_code == "timeout") GameLogic.instance.game_time = 45.5f;
-        var takings = new System.Func<int>(() => GameLogic.instance.takings);
+        int Takings() => GameLogic.instance.takings;
         CustomerWifi Sit()
         {
             Assert.True(couch.IsSitAvailable() && couch.CanSit());
@@ -87,38 +98,38 @@ public class WifiTests : GameTest
         }
 
         Run(1);
-        var a = Sit();
+        var a = Sit(); // angered at 15 s, leaves unpaid at 20 s
         At(15.2f);
         Assert.True(a.angry_face.activeSelf);
         At(19.8f);
-        Assert.True(a != null);
+        Assert.False(Gone(a));
         At(20.2f);
-        Assert.True(a == null && couch.IsSitAvailable() && !couch.CanSit());
-        Assert.Equal(0, takings());
+        Assert.True(Gone(a) && couch.IsSitAvailable() && !couch.CanSit());
+        Assert.Equal(0, Takings());
 
         Tap(router);
-        var b = Sit();
+        var b = Sit(); // 15 s of working router: 20.2 to 30 s, then 30.2 to 35.4 s
         At(30.2f);
         Assert.True(b.angry_face.activeSelf);
         Tap(router);
         Assert.False(b.angry_face.activeSelf);
         At(35.2f);
-        Assert.True(b != null);
+        Assert.False(Gone(b));
         At(35.6f);
-        Assert.True(b == null);
-        Assert.Equal(20, takings());
+        Assert.True(Gone(b));
+        Assert.Equal(20, Takings());
         Assert.Equal("+20", Child(EffectsManager.instance, "Money").GetComponent<TextMeshProUGUI>().text);
 
-        var c = Sit();
+        var c = Sit(); // seated when the game stops
         At(45.2f);
         if (!failing_at_stop) Tap(router);
         if (stop_code != "timeout") GameLogic.instance.StopGame(stop_code);
         At(46.2f);
         Assert.False(GameLogic.instance.IsRunning);
-        Assert.Equal(stop_code == "quit" && !failing_at_stop ? 40 : 20, takings());
+        Assert.Equal(stop_code == "quit" && !failing_at_stop ? 40 : 20, Takings());
         At(47.2f);
-        Assert.True(c == null);
-        Assert.Equal(failing_at_stop ? 20 : 40, takings());
+        Assert.True(Gone(c));
+        Assert.Equal(failing_at_stop ? 20 : 40, Takings());
     }
 
     [Theory]
@@ -133,7 +144,7 @@ public class WifiTests : GameTest
         Run(0.1f);
         if (why == "stopped") GameLogic.instance.StopGame("quit");
         Run(31);
-        Assert.False(router.fail_alert.activeSelf || router.lazy_alert.activeSelf);
+        Assert.False(Failing());
         Assert.Null(Child(TutorialManager.instance, "help_router_fail"));
     }
 }

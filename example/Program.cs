@@ -32,10 +32,10 @@ public static class Program
         foreach (var button in map.GetComponentsInChildren<StageButton>())
         {
             var stage = LevelManager.instance.GetStage(button.stage_id);
-            Console.WriteLine(string.Format("{0} (world {1}): {2}, stars {3}, unlock {4} {5}, piggy {6}, tutorial hand {7}",
+            Console.WriteLine(string.Format("{0} (world {1}): {2}, stars {3}, unlock {4} {5}, tutorial hand {6}",
                 button.stage_id, button.world, stage.GetStatus, button.txt_stars.text, button.txt_closed_price.text,
                 button.img_closed_price.sprite == null ? "" : button.img_closed_price.sprite.name,
-                button.btn_collect.txt_reward.text, button.tuto_hand.activeSelf ? "shown" : "hidden"));
+                button.tuto_hand.activeSelf ? "shown" : "hidden"));
         }
     }
 

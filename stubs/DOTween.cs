@@ -23,48 +23,43 @@ namespace DG.Tweening
         internal Ease ease;
         internal TweenCallback on_complete;
         internal Component target;
-        internal bool started;
-        protected float elapsed;
 
         /// <summary>Moves the tween on by dt; gives the time left over once it has ended, else -1.</summary>
-        internal virtual float Advance(float dt)
+        internal float Advance(float dt)
         {
             if (delay_left > dt) { delay_left -= dt; return -1; }
             dt -= delay_left;
             delay_left = 0;
-            if (!started) { started = true; Begin(); }
             while (true)
             {
-                if (dt < duration - elapsed)
-                {
-                    elapsed += dt;
-                    Apply(elapsed / duration);
-                    return -1;
-                }
-                dt -= duration - elapsed;
-                Apply(1);
+                float before = dt;
+                dt = Pass(dt);
+                if (dt < 0) return -1;
                 loop++;
                 if (loops != -1 && loop >= loops)
                 {
                     on_complete?.Invoke();
                     return dt;
                 }
-                elapsed = 0;
                 Restart();
-                if (duration <= 0) return -1;
+                // A pass that takes no time would loop for ever within one frame.
+                if (dt == before) return -1;
             }
         }
 
-        internal virtual void Rewind()
+        /// <summary>Back to before its delay, keeping the values it started from.</summary>
+        internal void Rewind()
         {
-            elapsed = 0;
             loop = 0;
             delay_left = delay;
+            Restart();
         }
 
-        protected virtual void Begin() { }
-        protected virtual void Restart() { }
-        protected virtual void Apply(float t) { }
+        /// <summary>Plays one loop on by dt; gives the time left over once the loop has ended, else -1.</summary>
+        protected abstract float Pass(float dt);
+
+        /// <summary>The next loop starts from its beginning.</summary>
+        protected abstract void Restart();
     }
 
     public class Tweener : Tween
@@ -73,6 +68,8 @@ namespace DG.Tweening
         readonly Action<Vector3> setter;
         readonly Func<Vector3, float, Vector3> value_at;
         Vector3 from;
+        bool started;
+        float elapsed;
 
         internal Tweener(Func<Vector3> getter, Action<Vector3> setter, Func<Vector3, float, Vector3> value_at)
         {
@@ -81,10 +78,24 @@ namespace DG.Tweening
             this.value_at = value_at;
         }
 
-        protected override void Begin() { from = getter(); }
+        protected override float Pass(float dt)
+        {
+            if (!started) { started = true; from = getter(); }
+            if (dt < duration - elapsed)
+            {
+                elapsed += dt;
+                Apply(elapsed / duration);
+                return -1;
+            }
+            dt -= duration - elapsed;
+            Apply(1);
+            return dt;
+        }
+
+        protected override void Restart() { elapsed = 0; }
 
         // A Yoyo loop runs every second pass backwards.
-        protected override void Apply(float t)
+        void Apply(float t)
         {
             setter(value_at(from, loop_type == LoopType.Yoyo && loop % 2 == 1 ? 1 - t : t));
         }
@@ -105,29 +116,21 @@ namespace DG.Tweening
 
         public Sequence AppendInterval(float interval) { return Append(new Tweener(() => Vector3.zero, v => { }, (a, t) => a) { duration = interval }); }
 
-        internal override float Advance(float dt)
+        protected override float Pass(float dt)
         {
-            if (delay_left > dt) { delay_left -= dt; return -1; }
-            dt -= delay_left;
-            delay_left = 0;
-            while (true)
+            while (current < items.Count)
             {
-                while (current < items.Count)
-                {
-                    dt = items[current].Advance(dt);
-                    if (dt < 0) return -1;
-                    current++;
-                }
-                loop++;
-                if (loops != -1 && loop >= loops)
-                {
-                    on_complete?.Invoke();
-                    return dt;
-                }
-                current = 0;
-                foreach (var item in items) item.Rewind();
-                if (items.Sum(i => i.duration) <= 0) return -1;
+                dt = items[current].Advance(dt);
+                if (dt < 0) return -1;
+                current++;
             }
+            return dt;
+        }
+
+        protected override void Restart()
+        {
+            current = 0;
+            foreach (var item in items) item.Rewind();
         }
     }
 

@@ -7,8 +7,17 @@ public class StageBuildingZone : MonoBehaviour {
 	public GameObject pickaxe;
 	public GameObject saw;
 
-	// Audio
-	private AudioSource audio_construction;
+	// Audio, one loop shared by all zones, and the number of zones enabled.
+	private static AudioSource audio_construction;
+	private static int enabled_zones = 0;
+
+	private void OnEnable() {
+		// The first zone enabled again restarts the loop that the last one stopped. A new loop
+		// starts in Start.
+		if (enabled_zones++ == 0 && audio_construction != null) {
+			audio_construction.Play();
+		}
+	}
 
 	// Use this for initialization
 	private void Start () {
@@ -63,9 +72,8 @@ public class StageBuildingZone : MonoBehaviour {
 	}
 
 	private void OnDisable() {
-		// Null when another zone had already started the sound, so only the zone that started it
-		// stops it here.
-		if (audio_construction != null) {
+		// Only the last zone disabled stops the shared loop.
+		if (--enabled_zones == 0 && audio_construction != null) {
 			audio_construction.Stop();
 		}
 	}

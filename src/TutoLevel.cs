@@ -117,6 +117,8 @@ public class TutoLevel : MonoBehaviour
         // Conditions can still arrive after the last step ends.
         if (curr_order < tuto_elements.Length && tuto_elements[curr_order].CheckCondition(condition))
         {
+            // Cancel the pending timer so the step does not advance twice.
+            CancelInvoke("NextPhase");
             NextPhase();
         }
     }

@@ -255,10 +255,12 @@ namespace UnityEngine
             invokes.Add(new Invocation { time = Time.time + delay, target = target, method = method, action = action });
         }
 
+        // As in Unity, OnEnable follows Awake when the object is still active.
         internal static void Awake(MonoBehaviour mb)
         {
             mb.awoken = true;
             Call(mb, "Awake");
+            if (!mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable");
         }
 
         // Parents before children; a component's own Awake may deactivate its object.
@@ -267,7 +269,9 @@ namespace UnityEngine
             if (!go.activeInHierarchy) return;
             foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
             {
-                if (!mb.awoken && !mb.destroyed && go.activeInHierarchy) Awake(mb);
+                if (mb.destroyed || !go.activeInHierarchy) continue;
+                if (!mb.awoken) Awake(mb);
+                else Call(mb, "OnEnable");
             }
             foreach (var child in go.transform.children.ToList()) Activate(child.gameObject);
         }

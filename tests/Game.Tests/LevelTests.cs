@@ -183,12 +183,12 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void SkipIsIgnoredWhileBusyAndCancelsTheStepsTimer()
+    public void SkipIsIgnoredWhileBusyAndSkipOrAMetConditionCancelsTheStepsTimer()
     {
         var tuto = NewTutorial(typeof(TutoLevel), out var level);
         Scenes.AddStep(tuto, 0, "tuto_welcome", 1);
-        Scenes.AddStep(tuto, 1, "tuto_orders", 2);
-        Scenes.AddStep(tuto, 2, "tuto_serve", 2);
+        Scenes.AddStep(tuto, 1, "tuto_orders", 2, "take_order");
+        var serve = Scenes.AddStep(tuto, 2, "tuto_serve", 2);
         level.SetActive(true);
         Run(0.1f);
         TutorialManager.instance.OnClickSkip();
@@ -197,5 +197,8 @@ public class LevelTests : GameTest
         Assert.Equal("A customer! Tap them to take the order.", Text());
         Run(1);
         Assert.Equal("A customer! Tap them to take the order.", Text());
+        tuto.CheckCondition("take_order");
+        Run(2);
+        Assert.True(serve.gameObject.activeSelf);
     }
 }

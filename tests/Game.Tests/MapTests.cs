@@ -297,11 +297,16 @@ public class MapTests : GameTest
         Assert.True(Moves(() => map.btn_next.transform.localPosition));
         Assert.True(Playing("construction-set"));
 
-        Stage(2).build_end = Now;
-        Until(() => !buttons[1].face_building.activeSelf);
+        map.NextPage(); Run(1);
+        Assert.False(Playing("construction-set"));
+        map.PrevPage(); Run(1);
         Assert.True(Playing("construction-set"));
+
         Stage(1).build_end = Now;
         Until(() => !buttons[0].face_building.activeSelf);
+        Assert.True(Playing("construction-set"));
+        Stage(2).build_end = Now;
+        Until(() => !buttons[1].face_building.activeSelf);
         Assert.False(Playing("construction-set"));
 
         LevelManager.instance.Stage = Id.CoffeeShop;

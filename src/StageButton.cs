@@ -513,12 +513,12 @@ public class StageButton
     }
 
     /// <summary>
-    /// Currency id 0 emits the Coin effect and any other id emits Diamond. The particle count is
+    /// Coins emit the Coin effect and any other currency emits Diamond. The particle count is
     /// the price clamped to 1..30, so a price of 500 emits 30 and a price of 0 emits 1.
     /// </summary>
     private void Chachin(Vector2 p, BalanceManager.CurrencySTO c) {
         EffectsManager.instance.Emit(
-            (int)c.currency_id == 0 ? EnumConfig.EffectId.Coin : EnumConfig.EffectId.Diamond,
+            c.currency_id == EnumConfig.CurrencyId.Coins ? EnumConfig.EffectId.Coin : EnumConfig.EffectId.Diamond,
             Mathf.Clamp((int)c.value, 1, 30),
             p
         );
@@ -536,7 +536,7 @@ public class StageButton
                         confirm_spend.SetData(
                             beauty_price.currency_id,
                             beauty_price.value,
-                            new System.Action(() => {
+                            () => {
                                 // Currency is deducted only when Upgrade reports success.
                                 if (SpotManager.instance.Upgrade(spot_level.id, stage_id)) {
                                     BalanceManager.instance.SubstractCurrency(beauty_price.currency_id, beauty_price.value);
@@ -554,7 +554,7 @@ public class StageButton
                                     );
                                 }
                             }
-                        ));
+                        );
                     }
                     else {
                         // The shortfall is passed to the shop; for a price of 300 and a balance of
@@ -577,7 +577,7 @@ public class StageButton
                     confirm_spend.SetData(
                         stage.unlock_price.currency_id,
                         stage.unlock_price.value,
-                        new System.Action(() => {
+                        () => {
                             // In this branch the spend is deducted before Build, with no success
                             // check.
                             BalanceManager.instance.SubstractCurrency(stage.unlock_price.currency_id, stage.unlock_price.value);
@@ -607,7 +607,7 @@ public class StageButton
                                 }
                             );
                         }
-                    ));
+                    );
                 } else {
                     float to_spend = stage.unlock_price.value - BalanceManager.instance.GetCurrency(stage.unlock_price.currency_id);
                                 
@@ -626,7 +626,7 @@ public class StageButton
                     confirm_spend.SetData(
                         stage.accel_price.currency_id,
                         stage.accel_price.value,
-                        new System.Action(() => {
+                        () => {
                             BalanceManager.instance.SubstractCurrency(stage.accel_price.currency_id, stage.accel_price.value);
                             
                             stage.Accelerate();
@@ -639,7 +639,7 @@ public class StageButton
                                 }
                             );
                         }
-                    ));
+                    );
                 } else {
                     float to_spend = stage.accel_price.value - BalanceManager.instance.GetCurrency(stage.accel_price.currency_id);
                                 
@@ -701,13 +701,11 @@ public class StageButton
 
         // Returns the data for the next level. A null result is treated as no further upgrade,
         // which hides the price box.
-        SpotLevelDTO spot_level = spot.GetLevelData(spot_level_id + 1);
-        return spot_level;
+        return spot.GetLevelData(spot_level_id + 1);
     }
 
     private BalanceManager.CurrencySTO GetBeautyPrice( SpotLevelDTO spot_level ) {
-        BalanceManager.CurrencySTO beauty_price;
-        beauty_price = new BalanceManager.CurrencySTO();
+        BalanceManager.CurrencySTO beauty_price = new BalanceManager.CurrencySTO();
         
         // A coin cost takes priority over a gem cost. If neither is positive, both fields keep
         // their default values.

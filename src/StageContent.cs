@@ -29,7 +29,7 @@ public class StageContent : MonoBehaviour
     {
         var corners = new Vector3[4];
         rt.GetWorldCorners(corners);
-        bool flag = false;
+        bool is_visible = false;
         for (int i = 0; i < corners.Length; i++)
         {
             var corner = corners[i];
@@ -37,11 +37,11 @@ public class StageContent : MonoBehaviour
             corner.y = 0.0f;
             if (screen_rect.Contains(corner))
             {
-                flag = true;
+                is_visible = true;
                 break;
             }
         }
-        return flag;
+        return is_visible;
     }
 
 }

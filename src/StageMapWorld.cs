@@ -91,9 +91,9 @@ public class StageMapWorld : MonoBehaviour
         world = button.world;
         button.HideNewRestaurant();
 
-        var _x = -scroll_rt.sizeDelta.x * world;
+        var target_x = -scroll_rt.sizeDelta.x * world;
         // The callback runs only after the 0.5s delay plus the 2s pan.
-        world_content_rt.DOAnchorPosX(_x, 2).SetEase(Ease.OutCubic).OnComplete(() =>
+        world_content_rt.DOAnchorPosX(target_x, 2).SetEase(Ease.OutCubic).OnComplete(() =>
         {
             button.ShowNewRestaurant();
 
@@ -157,30 +157,28 @@ public class StageMapWorld : MonoBehaviour
     public void NextPage()
     {
         // At the last page the clamp leaves world unchanged and the content just snaps back.
-        var next_world = Mathf.Clamp(world + 1, 0, max_world);
-        world = next_world;
+        world = Mathf.Clamp(world + 1, 0, max_world);
 
         // Stops ScrollRect inertia so it does not fight the tween.
         scroll.StopMovement();
 
         RefreshNaviButtons();
 
-        var delta_x = -scroll_rt.sizeDelta.x * world;
-        world_content_rt.DOAnchorPosX(delta_x, 0.5f)
+        var target_x = -scroll_rt.sizeDelta.x * world;
+        world_content_rt.DOAnchorPosX(target_x, 0.5f)
                        .SetEase(Ease.OutCubic);
     }
 
     public void PrevPage()
     {
-        var next_world = Mathf.Clamp(world - 1, 0, max_world);
-        world = next_world;
+        world = Mathf.Clamp(world - 1, 0, max_world);
 
         scroll.StopMovement();
 
         RefreshNaviButtons();
 
-        var delta_x = -scroll_rt.sizeDelta.x * world;
-        world_content_rt.DOAnchorPosX(delta_x, 0.5f)
+        var target_x = -scroll_rt.sizeDelta.x * world;
+        world_content_rt.DOAnchorPosX(target_x, 0.5f)
                        .SetEase(Ease.OutCubic);
     }
 

@@ -36,7 +36,7 @@ public class TutoLevel : MonoBehaviour
 
         TutorialManager.instance.SetText(tuto_element.text_identifier, tuto_element.replaces);
         tuto_element.Show();
-        if (tuto_elements[curr_order].ShowHoles())
+        if (tuto_element.ShowHoles())
         {
             TutorialManager.instance.ShowLaca();
 
